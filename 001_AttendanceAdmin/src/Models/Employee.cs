@@ -5,6 +5,30 @@ using AttendanceAdmin.Services;
 
 namespace AttendanceAdmin.Models;
 
+public class Employee
+{
+    public long Id { get; set; }
+    public string Code { get; set; } = "";
+    public string FullName { get; set; } = "";
+    public string? Phone { get; set; }
+    public string? Email { get; set; }
+    public string? JobTitle { get; set; }
+    public string? Notes { get; set; }
+    /// <summary>Tablet punch only: the employee may not punch from their phone.</summary>
+    public bool KioskOnly { get; set; }
+    /// <summary>Sent to admins only.</summary>
+    public decimal? BaseSalary { get; set; }
+    /// <summary>"active" or "inactive".</summary>
+    public string Status { get; set; } = "active";
+    public long? DepartmentId { get; set; }
+    public long? BranchId { get; set; }
+    public long? DefaultShiftId { get; set; }
+    public string? HireDate { get; set; }
+    /// <summary>Days off, 0 = Sunday to 6 = Saturday.</summary>
+    public List<int> WeeklyOff { get; set; } = [];
+    public int FaceCount { get; set; }
+}
+
 public class EmployeeDetail : Employee
 {
     public List<EmployeeDocument> Documents { get; set; } = [];
@@ -64,6 +88,17 @@ public class Department
 {
     public long Id { get; set; }
     public string Name { get; set; } = "";
+}
+
+public class Shift
+{
+    public long Id { get; set; }
+    public string Label { get; set; } = "";
+    public string Name { get; set; } = "";
+    public string Start { get; set; } = "";
+    public string End { get; set; } = "";
+    public int Grace { get; set; }
+    public int BreakMinutes { get; set; }
 }
 
 public class Branch

@@ -78,4 +78,27 @@ public class MonthlyReport
 {
     public string Month { get; set; } = "";
     public List<MonthlyEmployee> Employees { get; set; } = [];
+
+    /// <summary>
+    /// The table for Excel: one row per employee, durations in whole minutes.
+    /// </summary>
+    public string ToCsv()
+    {
+        var sb = new System.Text.StringBuilder();
+        string[] headers = ["col_code", "col_employee", "m_present", "m_absent", "m_leave", "m_late_count",
+            "csv_late_min", "csv_worked_min", "csv_ot_min", "m_no_checkout"];
+        sb.AppendLine(string.Join(",", headers.Select(k => Cell(Services.Loc.T(k)))));
+        foreach (var e in Employees)
+        {
+            var t = e.Totals;
+            object[] cells = [e.Code, e.FullName, t.Present, t.Absent, t.Leave, t.LateDays,
+                t.LateMinutes, t.WorkedMinutes, t.OvertimeMinutes, t.MissingOutDays];
+            sb.AppendLine(string.Join(",", cells.Select(c => Cell(c.ToString() ?? ""))));
+        }
+        return sb.ToString();
+    }
+
+    /// <summary>A field with a comma, quote or line break is quoted, its quotes doubled.</summary>
+    private static string Cell(string value) =>
+        value.IndexOfAny([',', '"', '\n', '\r']) >= 0 ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
 }

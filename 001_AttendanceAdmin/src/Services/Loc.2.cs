@@ -1,46 +1,14 @@
-using System.ComponentModel;
-using System.Globalization;
-
 namespace AttendanceAdmin.Services;
 
-/// Dynamic language layer (ar/en/hi/es/pt/tr). Use [key] indexer or {loc:T key}.
-public class Loc : INotifyPropertyChanged
+/// Dynamic language layer (ar/en/fr/tr). Use [key] indexer or {loc:T key}.
+public sealed partial class Loc
 {
-    public static Loc Instance { get; } = new();
+    public string Lang => Code;
 
-    public CultureInfo Culture { get; private set; } = CultureInfo.InvariantCulture;
-    public System.Windows.FlowDirection Flow { get; private set; } = System.Windows.FlowDirection.LeftToRight;
-    public string Lang { get; private set; } = "en";
-
-    public event PropertyChangedEventHandler? PropertyChanged;
-
-    public void Set(string lang)
-    {
-        // Any unlisted code, including empty, falls back to Arabic, not English.
-        lang = lang switch { "tr" or "en" or "hi" or "es" or "pt" => lang, _ => "ar" };
-        Lang = lang;
-        Culture = CultureInfo.GetCultureInfo(lang switch
-        {
-            "hi" => "hi-IN",
-            _ => lang,
-        });
-        Flow = lang == "ar" ? System.Windows.FlowDirection.RightToLeft
-                            : System.Windows.FlowDirection.LeftToRight;
-        // "Item[]" is the name WPF uses to refresh every indexer binding, so all {loc:T} texts
-        // reread at once. Culture, Flow and Lang raise no change events of their own.
-        PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
-    }
-
-    public string this[string key]
-    {
-        get
-        {
-            // A missing language falls back to the English table, then a missing key shows the key
-            // itself.
-            var d = Strings.Dict.TryGetValue(Lang, out var m) ? m : Strings.Dict["en"];
-            return d.TryGetValue(key, out var v) ? v : key;
-        }
-    }
+    /// <summary>
+    /// Any unlisted code, including empty, falls back to Arabic, not English.
+    /// </summary>
+    public void Set(string lang) => Code = lang;
 
     /// 9:00 style hours with the locale's decimal separator (avoids .00).
     public string Hours(double h)
@@ -49,15 +17,6 @@ public class Loc : INotifyPropertyChanged
         // gives "7.5".
         return Math.Abs(h - Math.Round(h)) < 0.0001 ? ((int)Math.Round(h)).ToString()
             : h.ToString("0.##", Culture);
-    }
-
-    public static string T(string key) => Instance[key];
-
-    public static string T(string key, params object[] args)
-    {
-        var s = Instance[key];
-        // Arguments are formatted with the thread culture, not Culture.
-        return args.Length == 0 ? s : string.Format(CultureInfo.CurrentCulture, s, args);
     }
 }
 

@@ -10,7 +10,7 @@ namespace AttendanceAdmin.Services;
 /// <summary>
 /// ترجمة واجهة البرنامج الإدارية. أربع لغات: العربية والإنجليزية والفرنسية والتركية.
 /// </summary>
-public sealed class Loc : INotifyPropertyChanged
+public sealed partial class Loc : INotifyPropertyChanged
 {
     /// <summary>
     /// Single shared instance that bindings and the static helpers all read. It is initialised
@@ -434,6 +434,7 @@ public sealed class Loc : INotifyPropertyChanged
         ["wipe_warn_records"] = new[] { "سيتم حذف كل سجلات البصمة والإجازات لدى «{0}». متابعة؟", "All punch and leave records of “{0}” will be deleted. Continue?", "Tous les pointages et congés de « {0} » seront supprimés. Continuer ?", "“{0}” tüm kayıtları silinecek. Devam?" },
         ["wipe_warn_faces"] = new[] { "سيتم حذف كل صور الوجوه لدى «{0}» ويجب تسجيلها من جديد. متابعة؟", "All face photos of “{0}” will be deleted and must be re-enrolled. Continue?", "Tous les visages de « {0} » seront supprimés. Continuer ?", "“{0}” tüm yüzleri silinecek. Devam?" },
         ["wipe_warn_employees"] = new[] { "سيتم حذف كل الموظفين لدى «{0}» مع بصماتهم ووجوههم وحساباتهم. متابعة؟", "All employees of “{0}” will be deleted with their punches, faces and accounts. Continue?", "Tous les employés de « {0} » seront supprimés avec leurs données. Continuer ?", "“{0}” tüm çalışanları verileriyle silinecek. Devam?" },
+        ["wipe_warn_devices"] = new[] { "سيتم حذف كل أجهزة البصمة لدى «{0}» ويجب ربطها من جديد. متابعة؟", "All kiosk devices of “{0}” will be deleted and must be paired again. Continue?", "Tous les appareils de pointage de « {0} » seront supprimés. Continuer ?", "“{0}” tüm cihazları silinecek. Devam?" },
         ["wipe_warn_all"] = new[] { "مسح كامل: كل بيانات «{0}» (الموظفون، البصمات، الورديات، الفروع، الأجهزة، الحسابات)، ويبقى حساب المدير فقط. متابعة؟", "Full wipe: all data of “{0}” (employees, punches, shifts, branches, devices, accounts); only the admin account stays. Continue?", "Effacement complet de « {0} » ; seul le compte administrateur reste. Continuer ?", "“{0}” tüm verileri silinecek; yalnızca yönetici hesabı kalır. Devam?" },
         ["wipe_type_name"] = new[] { "للتأكيد اكتب اسم المطعم حرفيًا: {0}", "To confirm, type the client name exactly: {0}", "Pour confirmer, saisissez exactement : {0}", "Onay için adı aynen yazın: {0}" },
         ["wipe_done"] = new[] { "تم المسح، وحُفظت نسخة احتياطية على الخادم قبل ذلك.", "Done. A backup was taken on the server first.", "Terminé. Une sauvegarde a été faite avant.", "Tamamlandı. Önce yedek alındı." },

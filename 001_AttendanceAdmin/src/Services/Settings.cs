@@ -46,7 +46,7 @@ public class Settings
         catch (System.Exception ex) { System.Diagnostics.Debug.WriteLine(ex); }
     }
 
-    public void SetToken(string token)
+    public void SetToken(string? token)
     {
         // An empty token clears the stored value. An encryption failure also leaves it empty, so
         // no token is saved.

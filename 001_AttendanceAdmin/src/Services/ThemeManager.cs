@@ -88,6 +88,10 @@ public static class ThemeManager
         // The window handle exists only after SourceInitialized. Before that, ApplyTitleBar
         // returns early.
         window.SourceInitialized += (_, _) => ApplyTitleBar(window);
+        // Every window passes through here, so each follows the language's direction (Arabic
+        // mirrors the layout) and its culture for bound dates and numbers.
+        window.SetBinding(FrameworkElement.FlowDirectionProperty, new System.Windows.Data.Binding(nameof(Loc.Flow)) { Source = Loc.Instance });
+        window.SetBinding(FrameworkElement.LanguageProperty, new System.Windows.Data.Binding(nameof(Loc.XmlLang)) { Source = Loc.Instance });
     }
 
     static void ApplyTitleBar(Window window)

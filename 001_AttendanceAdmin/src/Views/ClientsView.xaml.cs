@@ -86,7 +86,7 @@ public partial class ClientsView : UserControl
     {
         if (Selected() is not { } org) return;
         if (org.IsOwner) { Ui.Info(Loc.T("owner_no_sub")); return; }
-        // The button Tag holds the month count as text ("1", "6" or "12") from the XAML.
+        // The button Tag holds the month count as text ("1", "3" or "12") from the XAML.
         var months = int.Parse((string)((FrameworkElement)s).Tag, CultureInfo.InvariantCulture);
         var baseDate = Ui.ParseDate(org.SubscriptionEnds);
         // Renewal extends from the current end date while it is still today or later, and from

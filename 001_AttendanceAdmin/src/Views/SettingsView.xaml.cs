@@ -401,7 +401,7 @@ public partial class SettingsView : UserControl
     // ترکیب کامل: هشدار → رمز مالک → تایپ نام → اجرا.
     private async void Wipe_Click(object sender, RoutedEventArgs e)
     {
-        // The button Tag gives the wipe scope (attendance, employees, devices or all) and picks
+        // The button Tag gives the wipe scope (records, employees, devices or all) and picks
         // the warning text.
         var scope = (string?)(sender as FrameworkElement)?.Tag ?? "";
         var orgName = App.Api.User?.Org?.Name ?? "";
