@@ -79,8 +79,6 @@ namespace AttendanceServer
 
         static void Map(WebApplication app, Store store, IConfiguration config)
         {
-            var now = () => DateTime.Now;
-
             Ctx Auth(HttpContext h)
             {
                 var header = h.Request.Headers.Authorization.ToString();
@@ -429,7 +427,7 @@ namespace AttendanceServer
                 if (type is not ("in" or "out" or "break_start" or "break_end")) throw Bad("Unknown event type.");
                 if (!DateTime.TryParseExact(Text(b, "local_time"), ["yyyy-MM-dd HH:mm", "yyyy-MM-dd HH:mm:ss"], CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
                     throw Bad("local_time is yyyy-MM-dd HH:mm.");
-                if (time > now().AddMinutes(5)) throw Bad("The time is in the future.");
+                if (time > DateTime.Now.AddMinutes(5)) throw Bad("The time is in the future.");
                 store.Punches.Add(new Punch
                 {
                     Id = store.NextId(), OrgId = c.Org.Id, EmployeeId = e.Id, EventType = type, Source = "manual",
@@ -487,8 +485,9 @@ namespace AttendanceServer
             IEnumerable<Employee> Active(Ctx c) => store.Employees.Where(e => e.OrgId == c.Org.Id && e.Status == "active");
             app.MapGet("/api/attendance/reports/daily", (HttpContext h, string? date) => Api(h, Need.Any, c =>
             {
-                var day = date == null ? DateOnly.FromDateTime(now()) : Store.ParseDate(date) ?? throw Bad("date is yyyy-MM-dd.");
-                var rows = Active(c).Select(e => store.Day(e, day, now())).ToList();
+                var at = DateTime.Now;
+                var day = date == null ? DateOnly.FromDateTime(at) : Store.ParseDate(date) ?? throw Bad("date is yyyy-MM-dd.");
+                var rows = Active(c).Select(e => store.Day(e, day, at)).ToList();
                 return new { date = Store.Date(day), totals = Store.Totals(rows), rows };
             }));
             app.MapGet("/api/attendance/reports/monthly", (HttpContext h, string month, long? employee_id) => Api(h, Need.Any, c =>
@@ -497,19 +496,20 @@ namespace AttendanceServer
                     throw Bad("month is yyyy-MM.");
                 var days = Enumerable.Range(0, DateTime.DaysInMonth(first.Year, first.Month)).Select(first.AddDays).ToList();
                 var people = employee_id is { } id ? [Emp(c, id)] : Active(c).ToList();
+                var at = DateTime.Now;
                 return new
                 {
                     month,
                     employees = people.Select(e =>
                     {
-                        var rows = days.Select(d => store.Day(e, d, now())).ToList();
+                        var rows = days.Select(d => store.Day(e, d, at)).ToList();
                         return new { code = e.Code, full_name = e.FullName, employee_id = e.Id, totals = Store.Totals(rows), days = rows };
                     }).ToList(),
                 };
             }));
             app.MapGet("/api/attendance/reports/expiring-documents", (HttpContext h, int? days) => Api(h, Need.Any, c =>
             {
-                var today = DateOnly.FromDateTime(now());
+                var today = DateOnly.FromDateTime(DateTime.Now);
                 return (from d in store.Documents
                         join e in Active(c) on d.EmployeeId equals e.Id
                         let end = Store.ParseDate(d.ExpiryDate)

@@ -263,7 +263,7 @@ public class Store
     {
         var shift = Shifts.FirstOrDefault(s => s.Id == e.DefaultShiftId);
         var row = new DayRow { Code = e.Code, FullName = e.FullName, EmployeeId = e.Id, Date = Date(day), ShiftName = shift?.Name };
-        var date = Date(day);
+        var date = row.Date;
         var leave = Leaves.FirstOrDefault(l => l.EmployeeId == e.Id && l.Status == "approved"
             && string.CompareOrdinal(l.StartDate, date) <= 0 && string.CompareOrdinal(l.EndDate, date) >= 0);
         var punches = DayPunches(e, shift, day);
