@@ -1,10 +1,12 @@
 // Stand-in for the attendance backend (stubs/AttendanceServer): every route of api-contract.md,
 // on an in-memory store that lives as long as the process. Run it on a loopback address:
-//   dotnet run --project stubs/AttendanceServer -- --urls http://127.0.0.1:5080
-// Org 1 ("Dortania Software") and its owner account are created at start; the owner password is
-// Owner:Password from the settings or the command line, else a generated one printed at start.
-// The restaurant app's staff lists come from the Dortania section of appsettings.json, and an
-// update release from the Release section. Document files are kept in memory, not encrypted.
+//   dotnet run --project stubs/AttendanceServer -- --urls http://127.0.0.1:5080 --owner-password <password>
+// Org 1 ("Dortania Software", never expiring) and its admin account "owner" are created at start,
+// with the given password, else a generated one printed at start. The restaurant app's staff
+// lists are read from the JSON file of --restaurants <file> (restaurants.json is a sample), and an
+// update release from the folder of --updates <dir>: its release.json ({"version", "file_name",
+// "mandatory", "notes_text"}) beside the file it names. Document files are kept in memory.
+// There is no kiosk side and no face enrolment.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -37,18 +39,20 @@ namespace AttendanceServer
         public static WebApplication Build(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
+            builder.Configuration.AddCommandLine(args, new Dictionary<string, string>
+                { ["--owner-password"] = "OwnerPassword", ["--restaurants"] = "Restaurants", ["--updates"] = "Updates" });
             builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = JsonNamingPolicy.SnakeCaseLower);
             var app = builder.Build();
             var config = app.Configuration;
             var store = new Store();
 
-            var password = config["Owner:Password"];
+            var password = config["OwnerPassword"];
             if (string.IsNullOrEmpty(password))
             {
                 password = Store.NewPassword();
-                Console.WriteLine($"Owner account: {config["Owner:Username"]} / {password}");
+                Console.WriteLine($"Owner account: owner / {password}");
             }
-            var owner = new User { Id = store.NextId(), OrgId = 1, Username = config["Owner:Username"] ?? "owner", Role = "admin", PasswordHash = Store.Hash(password) };
+            var owner = new User { Id = store.NextId(), OrgId = 1, Username = "owner", Role = "admin", PasswordHash = Store.Hash(password) };
             store.Orgs.Add(new Org { Id = 1, Name = "Dortania Software", AdminUserId = owner.Id });
             store.Users.Add(owner);
             Map(app, store, config);
@@ -564,7 +568,9 @@ namespace AttendanceServer
 
             // ---------- K: owner console ----------
 
-            var restaurants = config.GetSection("Dortania:Restaurants").Get<List<Restaurant>>();
+            var restaurants = config["Restaurants"] is { Length: > 0 } list
+                ? JsonSerializer.Deserialize<List<Restaurant>>(File.ReadAllText(list), new JsonSerializerOptions(Json) { ReadCommentHandling = JsonCommentHandling.Skip })
+                : null;
             JsonObject OrgRow(Org o)
             {
                 var n = Node(o);
@@ -792,16 +798,19 @@ namespace AttendanceServer
 
             // ---------- updates (api-contract.md 3.O) ----------
 
-            string? ReleaseFile() => config["Release:File"] is { Length: > 0 } f && File.Exists(f) ? f : null;
-            app.MapGet("/api/updates/latest", () => ReleaseFile() is { } file
-                ? Results.Json(new
-                {
-                    version = config["Release:Version"], mandatory = config.GetValue<bool>("Release:Mandatory"), notes_text = config["Release:Notes"],
-                    file_name = Path.GetFileName(file), sha256 = Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(file))),
-                }, Json)
-                : Err(404, "not_found", "No release is offered."));
-            app.MapGet("/api/updates/file", () => ReleaseFile() is { } file
-                ? Results.File(Path.GetFullPath(file), "application/zip", Path.GetFileName(file))
+            (JsonObject Info, string File)? Release()
+            {
+                var dir = config["Updates"];
+                if (string.IsNullOrEmpty(dir) || !File.Exists(Path.Combine(dir, "release.json"))) return null;
+                var info = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "release.json")))!.AsObject();
+                var file = Path.GetFullPath(Path.Combine(dir, (string)info["file_name"]!));
+                if (!File.Exists(file)) return null;
+                info["sha256"] = Convert.ToHexString(SHA256.HashData(File.ReadAllBytes(file)));
+                return (info, file);
+            }
+            app.MapGet("/api/updates/latest", () => Release() is { } r ? Results.Json(r.Info, Json) : Err(404, "not_found", "No release is offered."));
+            app.MapGet("/api/updates/file", () => Release() is { } r
+                ? Results.File(r.File, "application/zip", Path.GetFileName(r.File))
                 : Err(404, "not_found", "No release is offered."));
         }
     }

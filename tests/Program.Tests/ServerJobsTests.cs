@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using System.Text.Json;
 using AttendanceAdmin.Models;
 using AttendanceAdmin.Services;
 using Server = AttendanceServer.Server;
@@ -6,21 +7,26 @@ using Microsoft.AspNetCore.Builder;
 
 namespace Program.Tests;
 
-/// <summary>The stand-in server on a loopback port, with an update release to offer.</summary>
+/// <summary>The stand-in server on a loopback port, with the sample restaurants and an update release to offer.</summary>
 public sealed class StandIn : IAsyncLifetime
 {
     public const string OwnerPassword = "owner-pass-1";
     public string Url { get; private set; } = "";
-    readonly string _release = Path.Combine(Path.GetTempPath(), $"release-{Guid.NewGuid():N}.zip");
+    public readonly string Updates = Path.Combine(Path.GetTempPath(), $"updates-{Guid.NewGuid():N}");
     WebApplication? _app;
+
+    public void Offer(string version) => File.WriteAllText(Path.Combine(Updates, "release.json"),
+        $$"""{"version": "{{version}}", "file_name": "setup.zip", "mandatory": false, "notes_text": ""}""");
 
     public async Task InitializeAsync()
     {
-        using (var zip = ZipFile.Open(_release, ZipArchiveMode.Create))
+        Directory.CreateDirectory(Updates);
+        using (var zip = ZipFile.Open(Path.Combine(Updates, "setup.zip"), ZipArchiveMode.Create))
         using (var setup = new StreamWriter(zip.CreateEntry("CallaVel.exe").Open()))
             setup.Write("setup");
-        _app = Server.Build(["--urls", "http://127.0.0.1:0", "--Owner:Password=" + OwnerPassword,
-            "--Release:File=" + _release, "--Release:Version=9.9.9", "--BackupDir=" + Path.GetTempPath()]);
+        Offer("9.9.9");
+        _app = Server.Build(["--urls", "http://127.0.0.1:0", "--owner-password", OwnerPassword,
+            "--restaurants", Path.Combine(AppContext.BaseDirectory, "restaurants.json"), "--updates", Updates, "--BackupDir=" + Path.GetTempPath()]);
         await _app.StartAsync();
         Url = _app.Urls.First();
     }
@@ -28,7 +34,7 @@ public sealed class StandIn : IAsyncLifetime
     public async Task DisposeAsync()
     {
         await _app!.StopAsync();
-        File.Delete(_release);
+        Directory.Delete(Updates, true);
     }
 }
 
@@ -155,6 +161,23 @@ public sealed class ServerJobsTests(StandIn server) : IClassFixture<StandIn>, ID
         edit["status"] = "inactive";
         await api.PutAsync<Employee>($"/employees/{created.Id}", edit);
         Assert.Empty(await api.GetAsync<List<Employee>>("/employees?status=active"));
+    }
+
+    [Fact]
+    public async Task ADocumentFileIsUploadedAndFetchedBackWithItsName()
+    {
+        var (api, _) = await NewClient();
+        var emp = await api.PostAsync<Employee>("/employees", EmployeeBody("E1", "Sara Ali", null));
+        // EmployeeDialog adds the document, then its file, and opens it under the name it was sent with.
+        // EmployeeDocument carries a WPF Visibility, which can't load here, so its id is read from the JSON.
+        var doc = (await api.PostAsync<JsonElement>($"/employees/{emp.Id}/documents", new Dictionary<string, object?>
+            { ["doc_type"] = "passport", ["title"] = null, ["expiry_date"] = Ui.Date(DateTime.Today.AddYears(1)) })).GetProperty("id").GetInt64();
+        byte[] pdf = [0x25, 0x50, 0x44, 0x46, 1, 2, 3];
+        await api.PostBytesAsync<OkResult>($"/employees/{emp.Id}/documents/{doc}/file", pdf, "جواز سفر; 1.pdf", "application/pdf");
+
+        var (data, name) = await api.GetBytesAsync($"/employees/{emp.Id}/documents/{doc}/file", "document");
+        Assert.Equal(pdf, data);
+        Assert.Equal("جواز سفر; 1.pdf", name);
     }
 
     [Fact]
@@ -300,6 +323,10 @@ public sealed class ServerJobsTests(StandIn server) : IClassFixture<StandIn>, ID
         var bad = await Assert.ThrowsAsync<InvalidOperationException>(() => Updater.DownloadAsync(server.Url, info, new SyncProgress(_ => { }), CancellationToken.None));
         Assert.Equal(Loc.T("update_bad_file"), bad.Message);
         Assert.Null(await Updater.CheckAsync("http://127.0.0.1:9"));
+
+        server.Offer(Updater.Current.ToString());
+        Assert.Null(await Updater.CheckAsync(server.Url));
+        server.Offer("9.9.9");
     }
 
     /// <summary>Reports on the calling thread, so the values are all there when the call returns.</summary>
