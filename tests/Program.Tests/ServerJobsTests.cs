@@ -99,6 +99,7 @@ public sealed class ServerJobsTests(StandIn server) : IClassFixture<StandIn>, ID
         var error = await Assert.ThrowsAsync<ApiException>(() => failed.LoginAsync(server.Url, "owner", "wrong-password"));
         Assert.Equal((401, "Wrong username or password."), (error.Status, error.Message.Split('\n')[0]));
         Assert.False(expired);
+        Assert.Null(failed.User);
         Assert.Equal("insecure", (await Assert.ThrowsAsync<ApiException>(() => failed.LoginAsync("http://192.0.2.1", "owner", "x"))).Code);
     }
 
