@@ -116,7 +116,12 @@ public class ApiClient
         }
     }
 
-    private void SetBaseUrl(string serverUrl)
+    private void SetBaseUrl(string serverUrl) => _baseUrl = BaseUrl(serverUrl);
+
+    /// <summary>
+    /// The server address as requests use it: https unless given, plain http only for loopback.
+    /// </summary>
+    internal static string BaseUrl(string serverUrl)
     {
         var url = serverUrl.Trim().TrimEnd('/');
         if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) &&
@@ -134,7 +139,7 @@ public class ApiClient
         {
             throw new ApiException(0, "insecure", Loc.T("err_insecure"));
         }
-        _baseUrl = url;
+        return url;
     }
 
     /// <summary>

@@ -36,12 +36,7 @@ public static class Updater
         return new Version(v.Major, v.Minor, Math.Max(0, v.Build));
     }
 
-    private static string Route(string server, string name)
-    {
-        var url = server.Trim().TrimEnd('/');
-        if (!url.Contains("://")) url = "https://" + url;
-        return url + "/api/updates/" + name;
-    }
+    private static string Route(string server, string name) => ApiClient.BaseUrl(server) + "/api/updates/" + name;
 
     /// <summary>Null when nothing newer is offered, and on any failure.</summary>
     public static async Task<ReleaseInfo?> CheckAsync(string server)
