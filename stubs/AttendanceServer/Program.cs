@@ -72,6 +72,12 @@ namespace AttendanceServer
         static JsonObject Node(object value) => JsonSerializer.SerializeToNode(value, value.GetType(), Json)!.AsObject();
         static JsonArray Nodes<T>(IEnumerable<T> items, Func<T, JsonObject> map) => new(items.Select(i => (JsonNode)map(i)).ToArray());
 
+        static string? DateField(JsonObject b, string key) =>
+            Get<string>(b, key) is { } d ? Store.Date(Store.ParseDate(d) ?? throw Bad("Dates are yyyy-MM-dd.")) : null;
+
+        static string Bearer(HttpContext h) =>
+            h.Request.Headers.Authorization.ToString() is var header && header.StartsWith("Bearer ", StringComparison.Ordinal) ? header[7..] : "";
+
         static string HmTime(string text) =>
             Regex.IsMatch(text, @"^([01]\d|2[0-3]):[0-5]\d$") ? text : throw Bad("Times are HH:mm.");
 
@@ -85,8 +91,7 @@ namespace AttendanceServer
         {
             Ctx Auth(HttpContext h)
             {
-                var header = h.Request.Headers.Authorization.ToString();
-                var token = header.StartsWith("Bearer ", StringComparison.Ordinal) ? header[7..] : "";
+                var token = Bearer(h);
                 var s = store.Sessions.FirstOrDefault(x => x.Token == token && !x.Support);
                 if (s == null || s.Expires < DateTimeOffset.UtcNow)
                 {
@@ -185,7 +190,7 @@ namespace AttendanceServer
                 if (Has(b, "department_id")) e.DepartmentId = Own(store.Departments.Select(d => (d.Id, d.OrgId)), Get<long?>(b, "department_id"));
                 if (Has(b, "branch_id")) e.BranchId = Own(store.Branches.Select(d => (d.Id, d.OrgId)), Get<long?>(b, "branch_id"));
                 if (Has(b, "default_shift_id")) e.DefaultShiftId = Own(store.Shifts.Select(d => (d.Id, d.OrgId)), Get<long?>(b, "default_shift_id"));
-                if (Has(b, "hire_date")) e.HireDate = Get<string>(b, "hire_date") is { } d ? Store.Date(Store.ParseDate(d) ?? throw Bad("Dates are yyyy-MM-dd.")) : null;
+                if (Has(b, "hire_date")) e.HireDate = DateField(b, "hire_date");
                 if (Has(b, "weekly_off")) e.WeeklyOff = b["weekly_off"]!.AsArray().Select(x => x!.GetValue<int>()).Where(x => x is >= 0 and <= 6).Distinct().ToList();
                 // Managers never send the salary; a missing key keeps the stored one.
                 if (Has(b, "base_salary") && c.IsAdmin) e.BaseSalary = Get<decimal?>(b, "base_salary");
@@ -223,7 +228,7 @@ namespace AttendanceServer
             // Sent without a token too, after the developer session lapsed: then there is nothing to end.
             app.MapPost("/api/auth/developer-leave", (HttpContext h) => Open(() =>
             {
-                var token = h.Request.Headers.Authorization.ToString().Replace("Bearer ", "");
+                var token = Bearer(h);
                 store.Sessions.RemoveAll(s => s.Token == token && s.Impersonating);
                 return new { ok = true };
             }));
@@ -532,7 +537,7 @@ namespace AttendanceServer
                 var doc = new Document
                 {
                     Id = store.NextId(), OrgId = c.Org.Id, EmployeeId = Emp(c, id).Id, DocType = Text(b, "doc_type"), Title = Get<string>(b, "title"),
-                    ExpiryDate = Get<string>(b, "expiry_date") is { } d ? Store.Date(Store.ParseDate(d) ?? throw Bad("Dates are yyyy-MM-dd.")) : null,
+                    ExpiryDate = DateField(b, "expiry_date"),
                 };
                 if (doc.DocType.Length == 0) throw Bad("The document type is required.");
                 store.Documents.Add(doc);
@@ -604,7 +609,7 @@ namespace AttendanceServer
                 if (Has(b, "subscription_ends") || Has(b, "status"))
                 {
                     if (o.IsOwner) throw Bad("The owner's organization has no subscription.");
-                    if (Has(b, "subscription_ends")) o.SubscriptionEnds = Get<string>(b, "subscription_ends") is { } d ? Store.Date(Store.ParseDate(d) ?? throw Bad("Dates are yyyy-MM-dd.")) : null;
+                    if (Has(b, "subscription_ends")) o.SubscriptionEnds = DateField(b, "subscription_ends");
                     if (Has(b, "status")) o.Status = Text(b, "status") is "suspended" ? "suspended" : "active";
                 }
                 if (o.Name.Length == 0) throw Bad("The name is required.");
@@ -787,7 +792,7 @@ namespace AttendanceServer
             }));
             app.MapPost("/api/support/reset", (HttpContext h, JsonObject b) => Open(() =>
             {
-                var token = h.Request.Headers.Authorization.ToString().Replace("Bearer ", "");
+                var token = Bearer(h);
                 var s = store.Sessions.FirstOrDefault(x => x.Token == token && x.Support && x.Expires > DateTimeOffset.UtcNow)
                         ?? throw new Fail(401, "unauthorized", "The support session has expired.");
                 var user = store.Users.FirstOrDefault(u => u.Id == Get<long>(b, "user_id") && u.OrgId == s.OrgId && u.Role != "employee") ?? throw NotFound();
