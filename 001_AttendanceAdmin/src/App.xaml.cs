@@ -46,8 +46,11 @@ public partial class App : Application
             (int)(root.ActualWidth * dpi.DpiScaleX), (int)(root.ActualHeight * dpi.DpiScaleY),
             dpi.PixelsPerInchX, dpi.PixelsPerInchY, PixelFormats.Pbgra32);
         bitmap.Render(root);
+        // A right-to-left layout renders as the mirror of the screen; flip it back.
+        BitmapSource image = root.FlowDirection == FlowDirection.RightToLeft
+            ? new TransformedBitmap(bitmap, new ScaleTransform(-1, 1)) : bitmap;
         var encoder = new PngBitmapEncoder();
-        encoder.Frames.Add(BitmapFrame.Create(bitmap));
+        encoder.Frames.Add(BitmapFrame.Create(image));
         Directory.CreateDirectory(SnapDir);
         using var file = File.Create(Path.Combine(SnapDir, name + ".png"));
         encoder.Save(file);

@@ -185,7 +185,7 @@ public partial class ClientsView : UserControl
             return;
         // A fixed height keeps the dialog, which sizes to its content, from growing with every
         // activity row.
-        var grid = new DataGrid { ItemsSource = rows, Height = 420 };
+        var grid = new DataGrid { ItemsSource = rows, IsReadOnly = true, AutoGenerateColumns = false, Height = 420 };
         grid.Columns.Add(new DataGridTextColumn { Header = Loc.T("col_time"), Binding = new System.Windows.Data.Binding("TimeText"), Width = 150 });
         grid.Columns.Add(new DataGridTextColumn { Header = Loc.T("activity"), Binding = new System.Windows.Data.Binding("ActionText"), Width = new DataGridLength(1, DataGridLengthUnitType.Star) });
         grid.Columns.Add(new DataGridTextColumn { Header = Loc.T("username"), Binding = new System.Windows.Data.Binding("UserText"), Width = 160 });
