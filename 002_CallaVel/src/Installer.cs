@@ -230,7 +230,9 @@ namespace CallaVel
             Try(() => Process.Start(new ProcessStartInfo("powershell.exe")
             {
                 Arguments = "-NoProfile -NonInteractive -Command \"" + script + "\"",
-                CreateNoWindow = true, UseShellExecute = false
+                CreateNoWindow = true, UseShellExecute = false,
+                // Started from inside the folder, its own working folder would keep it from being deleted.
+                WorkingDirectory = Path.GetTempPath()
             }));
         }
 
