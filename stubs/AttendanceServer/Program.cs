@@ -598,7 +598,7 @@ namespace AttendanceServer
             {
                 if (Has(b, "name")) o.Name = Text(b, "name");
                 if (Has(b, "notes")) o.Notes = Get<string>(b, "notes");
-                if (Has(b, "max_employees")) o.MaxEmployees = Get<int?>(b, "max_employees") is { } m and > 0 ? m : throw Bad("The employee limit is above zero.");
+                if (Has(b, "max_employees")) o.MaxEmployees = Get<int?>(b, "max_employees") is not { } m ? null : m > 0 ? m : throw Bad("The employee limit is above zero.");
                 if (Has(b, "dortania_restaurant_id"))
                 {
                     var rid = Get<string>(b, "dortania_restaurant_id");

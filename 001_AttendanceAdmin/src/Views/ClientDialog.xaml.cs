@@ -30,10 +30,15 @@ public partial class ClientDialog : Window
             opts.Add(new((long)opts.Count, $"{r.Name}  ({Loc.T("import_count", r.Employees)})"));
             ids.Add(r.RestaurantId);
         }
+        // A linked restaurant missing from the list gets its own entry, so saving keeps the link.
+        if (org?.DortaniaRestaurantId is { } linked && !ids.Contains(linked))
+        {
+            opts.Add(new((long)opts.Count, linked));
+            ids.Add(linked);
+        }
         RestaurantBox.ItemsSource = opts;
         RestaurantBox.Tag = ids;
-        // An id not in the list gives -1, which falls back to "no link". A null id matches entry
-        // 0.
+        // The org's id is in the list, and a null id matches entry 0.
         RestaurantBox.SelectedIndex = Math.Max(0, ids.IndexOf(org?.DortaniaRestaurantId));
 
         if (org == null)
@@ -65,7 +70,7 @@ public partial class ClientDialog : Window
         if (maxText.Length > 0)
         {
             // NumberStyles.None rejects signs and separators. Values above int.MaxValue fail to
-            // parse, and 0 is refused. Empty text means no limit, so the key is omitted.
+            // parse, and 0 is refused. Empty text means no limit: omitted on create, null on edit.
             if (!int.TryParse(maxText, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out var m) || m < 1)
             {
                 Ui.Warn(Loc.T("max_invalid"));
@@ -82,7 +87,7 @@ public partial class ClientDialog : Window
             ["name"] = name,
             ["notes"] = NotesBox.Text.Trim(),
         };
-        if (max.HasValue) body["max_employees"] = max;
+        if (max.HasValue || _org != null) body["max_employees"] = max;
         // On edit, a null id is sent explicitly to unlink. On create, the key is omitted when
         // nothing is linked.
         if (rid != null || _org != null) body["dortania_restaurant_id"] = rid;

@@ -267,7 +267,8 @@ public partial class EmployeeDialog : Window
             long? deptId = deptOption?.Id;
             if (deptId == -1)
             {
-                // Compared case-insensitively against the department list loaded with the dialog.
+                // Compared case-insensitively against the department list loaded with the dialog,
+                // plus any created here by an earlier, failed save.
                 // Id > 0 skips the null and -1 entries. A name that only differs in case reuses
                 // the existing department.
                 var match = _deptOptions.FirstOrDefault(o => o.Id > 0
@@ -279,9 +280,10 @@ public partial class EmployeeDialog : Window
                 else
                 {
                     // The department is created before the employee request, so it stays created
-                    // even if that request then fails.
+                    // even if that request then fails, and a retry reuses it.
                     var dept = await App.Api.PostAsync<Department>("/departments", new { name = newDeptName });
                     deptId = dept.Id;
+                    _deptOptions = [.. _deptOptions, new Option(dept.Id, dept.Name)];
                 }
             }
 
@@ -477,10 +479,10 @@ public partial class EmployeeDialog : Window
 
     async void Month_Changed(object sender, SelectionChangedEventArgs e)
     {
-        if (_employee is null || MonthBox.SelectedItem is not string month) return;
+        if (_id is not { } id || MonthBox.SelectedItem is not string month) return;
         MonthlyReport? report = null;
         await Ui.Run(async () => report = await App.Api.GetAsync<MonthlyReport>(
-            $"/attendance/reports/monthly?month={month}&employee_id={_employee.Id}"));
+            $"/attendance/reports/monthly?month={month}&employee_id={id}"));
         // At most one employee is expected in the report. A missing one yields no rows and zero
         // totals.
         var row = report?.Employees.FirstOrDefault()?.Days ?? [];

@@ -59,7 +59,8 @@ public partial class ImportDialog : Window
         // writing anything.
         await Ui.Run(async () => preview = await App.Api.PostAsync<ImportPreview>("/integrations/dortania/import",
             new Dictionary<string, object?> { ["restaurant_id"] = restaurant.RestaurantId, ["dry_run"] = true }));
-        if (preview == null) return;
+        // A reply for a restaurant that is no longer selected is dropped.
+        if (preview == null || Selected != restaurant) return;
 
         PreviewTable.ItemsSource = preview.Preview;
         SummaryText.Text = preview.Total == 0
