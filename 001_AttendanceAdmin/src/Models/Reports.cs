@@ -58,7 +58,7 @@ public class MonthlyEmployee
     public int MissingOutDays => Totals.MissingOutDays;
 
     public string BreakText => Services.Ui.Hours(Totals.BreakMinutes);
-    public string EarlyText => Services.Ui.Hours(Totals.ArrivalLateMinutes);
+    public string ArrivalLateText => Services.Ui.Hours(Totals.ArrivalLateMinutes);
 
     // Tone keys, resolved in XAML.
     public string AbsentTone => Totals.Absent > 0 ? "red" : "gray";

@@ -161,7 +161,7 @@ public static class ReportPrinter
         var data = rows.Select(r => (new[]
         {
             r.Code, r.FullName, r.Present.ToString(), r.Absent.ToString(), r.Leave.ToString(),
-            r.LateDays.ToString(), r.LateText, r.WorkedText, r.BreakText, r.OvertimeText, r.EarlyText, r.MissingOutDays.ToString(),
+            r.LateDays.ToString(), r.LateText, r.WorkedText, r.BreakText, r.OvertimeText, r.ArrivalLateText, r.MissingOutDays.ToString(),
         }, new Brush?[] { null, null, Green, r.Absent > 0 ? Red : null, null, r.LateDays > 0 ? Amber : null, r.LateDays > 0 ? Amber : null, null, null, null, null, null }));
         doc.Blocks.Add(Grid(headers, new double[] { .7, 2.4, .8, .8, .8, .9, .9, 1, .9, .9, .9, .9 }, data));
         Footer(doc);

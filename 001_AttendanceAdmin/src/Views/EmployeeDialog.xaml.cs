@@ -485,9 +485,9 @@ public partial class EmployeeDialog : Window
             $"/attendance/reports/monthly?month={month}&employee_id={id}"));
         // At most one employee is expected in the report. A missing one yields no rows and zero
         // totals.
-        var row = report?.Employees.FirstOrDefault()?.Days ?? [];
+        var days = report?.Employees.FirstOrDefault()?.Days ?? [];
         // Copied so Reverse does not reorder the report's own list.
-        var rows = new List<DayRow>(row);
+        var rows = new List<DayRow>(days);
         rows.Reverse();
         DaysTable.ItemsSource = rows;
 
