@@ -331,8 +331,8 @@ namespace CallaVel
                 int state = i + 1 < n ? 2 : i + 1 == n ? 1 : 0;
                 // This relies on the pill layout in the XAML: the Border first, then the label
                 // TextBlock.
-                var box = (Border)((StackPanel)pills[i]).Children[0];
-                var label = (TextBlock)((StackPanel)pills[i]).Children[1];
+                var box = (Border)pills[i].Children[0];
+                var label = (TextBlock)pills[i].Children[1];
                 var num = (TextBlock)box.Child;
                 box.Background = state == 2 ? new SolidColorBrush(Color.FromArgb(51, 62, 224, 162)) : state == 1 ? (Brush)FindResource("PrimaryGrad") : Brushes.Transparent;
                 box.BorderBrush = state == 2 ? (Brush)FindResource("Ok") : state == 1 ? (Brush)FindResource("Blue2Brush") : (Brush)FindResource("Dim");

@@ -83,8 +83,7 @@ public class PunchEvent
             // check.
             if (DeviceName is null && Ip is null) return "-";
             var parts = new[] { DeviceName, Ip }.Where(x => !string.IsNullOrEmpty(x));
-            var txt = string.Join(" · ", parts);
-            return Loc.Ltr(txt);
+            return Loc.Ltr(string.Join(" · ", parts));
         }
     }
 }

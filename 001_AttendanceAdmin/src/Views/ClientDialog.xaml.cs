@@ -27,13 +27,13 @@ public partial class ClientDialog : Window
         var ids = new List<string?> { null };
         foreach (var r in restaurants.Where(r => r.LinkedOrg == null || r.LinkedOrg.Id == org?.Id))
         {
-            opts.Add(new((long)opts.Count, $"{r.Name}  ({Loc.T("import_count", r.Employees)})"));
+            opts.Add(new(opts.Count, $"{r.Name}  ({Loc.T("import_count", r.Employees)})"));
             ids.Add(r.RestaurantId);
         }
         // A linked restaurant missing from the list gets its own entry, so saving keeps the link.
         if (org?.DortaniaRestaurantId is { } linked && !ids.Contains(linked))
         {
-            opts.Add(new((long)opts.Count, linked));
+            opts.Add(new(opts.Count, linked));
             ids.Add(linked);
         }
         RestaurantBox.ItemsSource = opts;

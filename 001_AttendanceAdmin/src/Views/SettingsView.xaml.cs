@@ -58,10 +58,10 @@ public partial class SettingsView : UserControl
         BranchesPage.Visibility = TabBranches.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
         DevicesPage.Visibility = TabDevices.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
         DevPage.Visibility = TabDev.IsChecked == true ? Visibility.Visible : Visibility.Collapsed;
-        var page = (FrameworkElement)(TabUsers.IsChecked == true ? UsersPage
+        FrameworkElement page = TabUsers.IsChecked == true ? UsersPage
             : TabBranches.IsChecked == true ? BranchesPage
-            : TabDevices.IsChecked == true ? (FrameworkElement)DevicesPage
-            : TabDev.IsChecked == true ? (FrameworkElement)DevPage : AccountPage);
+            : TabDevices.IsChecked == true ? DevicesPage
+            : TabDev.IsChecked == true ? DevPage : AccountPage;
         Ui.FadeIn(page);
         // Users, branches and devices load on the first visit only. The developer summary below
         // reloads on every visit.

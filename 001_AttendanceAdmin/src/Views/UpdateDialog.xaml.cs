@@ -17,7 +17,7 @@ public partial class UpdateDialog : Window
         _info = info;
         _server = server;
         TitleText.Text = Loc.T(info.Mandatory ? "update_required" : "update_available");
-        VersionText.Text = Loc.T("update_versions", AttendanceAdmin.Services.Loc.Ltr(Updater.Current.ToString()), Loc.Ltr(info.Version));
+        VersionText.Text = Loc.T("update_versions", Loc.Ltr(Updater.Current.ToString()), Loc.Ltr(info.Version));
         NotesText.Text = string.IsNullOrWhiteSpace(info.NotesText) ? Loc.T("update_default_notes") : info.NotesText;
         LaterButton.Content = Loc.T(info.Mandatory ? "update_close_app" : "update_later");
         // With no window chrome the body acts as the drag handle. DragMove throws unless the left
@@ -38,7 +38,7 @@ public partial class UpdateDialog : Window
         // 42.7, the text shows "42%" and the bar grows to 42.7% of the track width.
         var progress = new Progress<double>(p =>
         {
-            PercentText.Text = AttendanceAdmin.Services.Loc.Ltr($"{Math.Floor(p)}%");
+            PercentText.Text = Loc.Ltr($"{Math.Floor(p)}%");
             Fill.BeginAnimation(WidthProperty, new System.Windows.Media.Animation.DoubleAnimation(
                 Track.ActualWidth * p / 100.0, TimeSpan.FromMilliseconds(150)));
         });
