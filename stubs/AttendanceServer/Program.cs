@@ -1,4 +1,4 @@
-// Stand-in for the attendance backend (stubs/AttendanceServer): every route of api-contract.md,
+// Stand-in for the attendance backend (stubs/AttendanceServer): every route the admin program calls,
 // on an in-memory store that lives as long as the process. Run it on a loopback address:
 //   dotnet run --project stubs/AttendanceServer -- --urls http://127.0.0.1:5080 --owner-password <password>
 // Org 1 ("Dortania Software", never expiring) and its admin account "owner" are created at start,
@@ -801,7 +801,7 @@ namespace AttendanceServer
                 return new { username = user.Username, password = pw };
             }));
 
-            // ---------- updates (api-contract.md 3.O) ----------
+            // ---------- updates ----------
 
             (JsonObject Info, string File)? Release()
             {

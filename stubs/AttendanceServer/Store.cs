@@ -1,5 +1,5 @@
 // Stand-in for the attendance backend (stubs/AttendanceServer): the records it keeps, in memory
-// for the life of the process, and the attendance rules of api-contract.md section 4.9.
+// for the life of the process, and the attendance rules the reports are built by.
 using System.Globalization;
 using System.Security.Cryptography;
 using System.Text;
@@ -238,7 +238,7 @@ public class Store
 
     public void Audit(long orgId, string action, string? username) => Log.Add(new Activity(orgId, DateTimeOffset.UtcNow, action, username));
 
-    // ---------- attendance (api-contract.md 4.9) ----------
+    // ---------- attendance ----------
 
     static int Minutes(string hhmm) => TimeOnly.ParseExact(hhmm, "HH:mm", CultureInfo.InvariantCulture) is var t ? t.Hour * 60 + t.Minute : 0;
 
